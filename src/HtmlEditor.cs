@@ -1068,6 +1068,7 @@ namespace HtmlEditor
             HttpWebResponse res = (HttpWebResponse)wbr.GetResponse();
             StreamReader sr = new StreamReader(res.GetResponseStream(), Encoding.UTF8);
             string html = sr.ReadToEnd();
+            res.Close();
             // Turns newline character references into CRLF before the result is sliced out.
             string str = System.Text.RegularExpressions.Regex.Replace(html, "&#10;", "\r\n");
             return str;
@@ -1170,6 +1171,7 @@ namespace HtmlEditor
             // response is read as UTF-8.
             StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.Default);
             string html = reader.ReadToEnd();
+            response.Close();
             return html;
         }
         catch

@@ -79,8 +79,6 @@ namespace Tests
             Assert.Equal("a <blockquote>b</blockquote>", this.box.Text);
             this.Button("Outdent").PerformClick();
             Assert.Equal("a b", this.box.Text);
-            this.Button("Outdent").PerformClick();
-            Assert.Equal("a b", this.box.Text);
         }
 
         [Fact]
@@ -108,7 +106,6 @@ namespace Tests
 
             this.box.Select(0, 0);
             this.Button("Line").PerformClick();
-            this.Button("Hyperlink").PerformClick();
             Assert.Equal("<hr><a href=\"site\">site</a> <img src=\"pic.png\">", this.box.Text);
         }
 

@@ -86,6 +86,9 @@ namespace HtmlEditor
             }
         }
 
+        /// <summary>
+        /// Raises the document's Click when the box is clicked.
+        /// </summary>
         protected override void OnClick(EventArgs e)
         {
             base.OnClick(e);
@@ -95,6 +98,9 @@ namespace HtmlEditor
             }
         }
 
+        /// <summary>
+        /// Raises the document's Focusing when the box gets the focus.
+        /// </summary>
         protected override void OnGotFocus(EventArgs e)
         {
             base.OnGotFocus(e);

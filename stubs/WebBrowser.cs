@@ -117,6 +117,8 @@ namespace HtmlEditor
     /// </summary>
     public class HtmlDocument : IHTMLDocument2
     {
+        private const string BlockquoteOpen = "<blockquote>";
+        private const string BlockquoteClose = "</blockquote>";
         private readonly WebBrowser box;
         private readonly HtmlElement body;
         private readonly Dictionary<string, bool> states = new Dictionary<string, bool>();
@@ -212,7 +214,7 @@ namespace HtmlEditor
                     this.ReplaceSelection("<hr>", String.Empty, String.Empty);
                     break;
                 case "Indent":
-                    this.ReplaceSelection("<blockquote>", selected, "</blockquote>");
+                    this.ReplaceSelection(BlockquoteOpen, selected, BlockquoteClose);
                     break;
                 case "Outdent":
                     this.Outdent();
@@ -304,15 +306,15 @@ namespace HtmlEditor
             string text = this.box.Text;
             int start = this.box.SelectionStart;
             int length = this.box.SelectionLength;
-            int open = text.Substring(0, start).LastIndexOf("<blockquote>", StringComparison.OrdinalIgnoreCase);
-            int close = text.IndexOf("</blockquote>", start + length, StringComparison.OrdinalIgnoreCase);
+            int open = text.Substring(0, start).LastIndexOf(BlockquoteOpen, StringComparison.OrdinalIgnoreCase);
+            int close = text.IndexOf(BlockquoteClose, start + length, StringComparison.OrdinalIgnoreCase);
             if (open < 0 || close < 0)
             {
                 return;
             }
 
-            this.box.Text = text.Remove(close, 13).Remove(open, 12);
-            this.box.Select(start - 12, length);
+            this.box.Text = text.Remove(close, BlockquoteClose.Length).Remove(open, BlockquoteOpen.Length);
+            this.box.Select(start - BlockquoteOpen.Length, length);
         }
     }
 

@@ -507,9 +507,10 @@ namespace HtmlEditor
                 IHTMLDocument2 idoc = (IHTMLDocument2)this.webBrowserBody.Document.DomDocument;
 
                 this.toolStripComboBoxName.Text = idoc.queryCommandValue("FontName").ToString();
-                // The queries run in order. An exception here (for example, from the int cast)
-                // skips every toolbar state after it, and they keep their previous values.
-                this.toolStripComboBoxSize.SelectedItem = FontSize.Find((int)idoc.queryCommandValue("FontSize"));
+                // The queries run in order. An exception here skips every toolbar state after it,
+                // and they keep their previous values. Mixed font sizes give no value, and the size
+                // box is left empty.
+                this.toolStripComboBoxSize.SelectedItem = idoc.queryCommandValue("FontSize") is int size ? FontSize.Find(size) : null;
                 this.toolStripButtonBold.Checked = idoc.queryCommandState("Bold");
                 this.toolStripButtonItalic.Checked = idoc.queryCommandState("Italic");
                 this.toolStripButtonUnderline.Checked = idoc.queryCommandState("Underline");
@@ -662,8 +663,9 @@ namespace HtmlEditor
                 return;
 
             // ForeColor comes back with red in the low byte and blue in the third byte. For
-            // example, 0x0000FF opens the dialog on pure red.
-            int colorInt = (int)((IHTMLDocument2)this.webBrowserBody.Document.DomDocument).queryCommandValue("ForeColor");
+            // example, 0x0000FF opens the dialog on pure red. A selection of mixed colors gives
+            // no value, and the dialog opens on black.
+            int colorInt = ((IHTMLDocument2)this.webBrowserBody.Document.DomDocument).queryCommandValue("ForeColor") as int? ?? 0;
 
             ColorDialog dialog = new ColorDialog();
             dialog.Color = System.Drawing.Color.FromArgb(255,
@@ -949,16 +951,17 @@ namespace HtmlEditor
                 string results = postGoogleRequest(postData);
                 string obtianResult = getTransResults(results);
 
-                // The English result is entity-unescaped here and then inserted into the form data
-                // as is.
-                string keyword_encodeurl = escape(obtianResult);
+                // The English result is entity-unescaped here and then URL-encoded into the form
+                // data.
+                string keyword_encodeurl = changeEncoding(WebUtility.HtmlDecode(escape(obtianResult)));
                 // The second leg reverses the direction, from en back to zh-CN.
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
                 string results1 = postGoogleRequest(postData1);
                 string obtianResult1 = getTransResults(results1);
-                // Each non-breaking space entity becomes two ordinary spaces.
-                obtianResult1 = obtianResult1.Replace("&#160;", "\u0020\u0020");
+                // Each non-breaking space entity becomes two ordinary spaces, and the rest are
+                // decoded.
+                obtianResult1 = WebUtility.HtmlDecode(obtianResult1.Replace("&#160;", "\u0020\u0020"));
 
                 // Hides the toolbar and writes showText. The next line then overwrites the body
                 // with the translation, so this call must come first.
@@ -975,12 +978,12 @@ namespace HtmlEditor
                 string results = postGoogleRequest(postData);
                 string obtianResult = getTransResults(results);
 
-                string keyword_encodeurl = escape(obtianResult);
+                string keyword_encodeurl = changeEncoding(WebUtility.HtmlDecode(escape(obtianResult)));
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
                 string results1 = postGoogleRequest(postData1);
                 string obtianResult1 = getTransResults(results1);
-                obtianResult1 = obtianResult1.Replace("&#160;", "\u0020\u0020");
+                obtianResult1 = WebUtility.HtmlDecode(obtianResult1.Replace("&#160;", "\u0020\u0020"));
 
                 EncodeAltalix rb = new EncodeAltalix();
                 // Only the zh-TW path passes the round-trip text through SCTCConvert before
@@ -1054,8 +1057,8 @@ namespace HtmlEditor
         try
         {
             CookieContainer cookies = new CookieContainer();  //Cookies
-            // The text goes into the form body exactly as given, with no percent-encoding.
-            string postData = "i=" + text + "&type=AUTO&action=翻译&ue=UTF-8&keyfrom=fanyi.web&smartresult=dict&smartresult=rule";
+            // The text is URL-encoded, so that "&" or "+" in it stays part of it.
+            string postData = "i=" + WebUtility.UrlEncode(text) + "&type=AUTO&action=翻译&ue=UTF-8&keyfrom=fanyi.web&smartresult=dict&smartresult=rule";
             byte[] data = Encoding.UTF8.GetBytes(postData);
             HttpWebRequest wbr = (HttpWebRequest)WebRequest.Create(new Uri("http://fanyi.youdao.com/translate"));  //一定要用WebRequest类
             wbr.CookieContainer = cookies;
@@ -1093,10 +1096,9 @@ namespace HtmlEditor
             int lenght = results.IndexOf("</textarea></p>") - nBegin;
             // "name=\"o\">" is 9 characters long, so +9 starts just past it and -9 stops right
             // before "</textarea></p>". With the marker at 50 and the end tag at 80, this is
-            // Substring(59, 21). The body shows the HTML-decoded text, but the caller gets the raw
-            // slice.
-            string finalResult=results.Substring(nBegin+9, lenght-9);
-            webBrowserBody.Document.Body.InnerText = WebUtility.HtmlDecode(finalResult);
+            // Substring(59, 21). Both the body and the caller get the HTML-decoded text.
+            string finalResult=WebUtility.HtmlDecode(results.Substring(nBegin+9, lenght-9));
+            webBrowserBody.Document.Body.InnerText = finalResult;
             return finalResult;
         }
         catch
@@ -1127,12 +1129,12 @@ namespace HtmlEditor
     /// </summary>
     public void changePage()
     {
-        // Toggles between the two views. Showing the toolbar restores editText as plain text, and
+        // Toggles between the two views. Showing the toolbar restores editText as HTML, and
         // hiding it writes showText.
         if (!toolStripToolBar.Visible)
         {
             toolStripToolBar.Visible = true;
-            webBrowserBody.Document.Body.InnerText = editText;
+            webBrowserBody.Document.Body.InnerHtml = editText;
         }
         else
         {

@@ -89,12 +89,15 @@ namespace Tests
         [Fact]
         public void GetParameterZhCNShowsTheRoundTripEachTime()
         {
-            this.box.Text = "翻译 文本";
-            this.editor.getParameter("zh-CN");
-            this.editor.getParameter("zh-CN");
-            Assert.Equal("翻译 文本", this.box.Document.Body.InnerText);
-            Assert.True(this.server.WaitForLog(line => line == "translate.google.cn zh-CN -> en: 翻译 文本"));
-            Assert.True(this.server.WaitForLog(line => line == "translate.google.cn en -> zh-CN: 翻译 文本"));
+            for (int i = 0; i < 2; i++)
+            {
+                this.box.Text = "翻译 &amp; \"文本\"";
+                this.editor.getParameter("zh-CN");
+            }
+
+            Assert.Equal("翻译 &amp; \"文本\"", this.box.Document.Body.InnerText);
+            Assert.True(this.server.WaitForLog(line => line == "translate.google.cn zh-CN -> en: 翻译 &amp; \"文本\""));
+            Assert.True(this.server.WaitForLog(line => line == "translate.google.cn en -> zh-CN: 翻译 &amp; \"文本\""));
         }
 
         [Fact]
@@ -108,10 +111,10 @@ namespace Tests
         [Fact]
         public void TranslateYodaoShowsTheRoundTrip()
         {
-            this.box.Text = "有道\r\n词典";
+            this.box.Document.Body.InnerText = "有道 & \"词\"\r\n典";
             this.editor.translateYodao();
-            Assert.Equal("有道\r\n词典", this.box.Document.Body.InnerText);
-            Assert.True(this.server.WaitForLog(line => line == "fanyi.youdao.com AUTO: 有道\\n词典"));
+            Assert.Equal("有道 & \"词\"\r\n典", this.box.Document.Body.InnerText);
+            Assert.True(this.server.WaitForLog(line => line == "fanyi.youdao.com AUTO: 有道 & \"词\"\\n典"));
         }
 
         [Fact]
@@ -144,15 +147,15 @@ namespace Tests
             {
                 form.Controls.Add(this.editor);
                 form.Show();
-                this.box.Text = "原文";
+                this.box.Text = "<b>原文</b>";
                 this.editor.getParameter("zh-CN");
                 Assert.False(this.bar.Visible);
-                Assert.Equal("原文", this.box.Text);
+                Assert.Equal("<b>原文</b>", this.box.Document.Body.InnerText);
 
                 this.box.Text = "译文";
                 this.editor.changePage();
                 Assert.True(this.bar.Visible);
-                Assert.Equal("原文", this.box.Text);
+                Assert.Equal("<b>原文</b>", this.box.Text);
                 this.editor.changePage();
                 Assert.False(this.bar.Visible);
                 Assert.Equal(string.Empty, this.box.Text);

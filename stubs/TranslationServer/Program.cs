@@ -75,7 +75,7 @@ namespace TranslationServer
                 }
                 else if (requestLine[0] == "POST" && host == "fanyi.youdao.com" && path == "/translate")
                 {
-                    string text = Field(form, "i");
+                    string text = WebUtility.UrlDecode(Field(form, "i"));
                     Log(host + " AUTO: " + text);
                     string escaped = SecurityElement.Escape(text.Replace("\r\n", "\n")).Replace("\n", "&#10;");
                     page = "<html><body><p><textarea name=\"o\">" + escaped + "</textarea></p></body></html>";

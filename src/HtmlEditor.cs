@@ -953,7 +953,7 @@ namespace HtmlEditor
 
                 // The English result is entity-unescaped here and then URL-encoded into the form
                 // data.
-                string keyword_encodeurl = changeEncoding(WebUtility.HtmlDecode(escape(obtianResult)));
+                string keyword_encodeurl = changeEncoding(escape(obtianResult));
                 // The second leg reverses the direction, from en back to zh-CN.
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
@@ -978,7 +978,7 @@ namespace HtmlEditor
                 string results = postGoogleRequest(postData);
                 string obtianResult = getTransResults(results);
 
-                string keyword_encodeurl = changeEncoding(WebUtility.HtmlDecode(escape(obtianResult)));
+                string keyword_encodeurl = changeEncoding(escape(obtianResult));
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
                 string results1 = postGoogleRequest(postData1);
@@ -1222,7 +1222,8 @@ namespace HtmlEditor
         // Runs after &lt; and &gt; are decoded, so "&lt;BR&gt;" reaches this point as "<BR>". The
         // match is case-sensitive.
         html = html.Replace("<BR>", "\r\n"); //还原回车
-        return html.ToString();
+        // Any other entity, such as "&quot;" or "&amp;", is decoded last.
+        return WebUtility.HtmlDecode(html);
     }
     #endregion
     }

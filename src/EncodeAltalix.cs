@@ -10,7 +10,7 @@ namespace EncodeMy
     public enum ConvertType
     {
         GB2312,
-        BigEBCDIC
+        Big5
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ namespace EncodeMy
         /// side). Characters that have no other form are kept as they are.
         /// </summary>
         /// <param name="from">The side the text is on: GB2312</param>
-        /// <param name="to">The side to convert to: BigEBCDIC</param>
+        /// <param name="to">The side to convert to: Big5</param>
         /// <param name="text">The text to convert</param>
         /// <returns>The text in traditional characters</returns>
         public string SCTCConvert(ConvertType from, ConvertType to, string text)

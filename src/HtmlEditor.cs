@@ -988,7 +988,7 @@ namespace HtmlEditor
                 EncodeAltalix rb = new EncodeAltalix();
                 // Only the zh-TW path passes the round-trip text through SCTCConvert before
                 // display.
-                string newcode = rb.SCTCConvert(ConvertType.GB2312, ConvertType.BigEBCDIC, obtianResult1);
+                string newcode = rb.SCTCConvert(ConvertType.GB2312, ConvertType.Big5, obtianResult1);
                 changePage();
                 webBrowserBody.Document.Body.InnerText = newcode; //显示翻译结果
             }

@@ -8,7 +8,7 @@ namespace Tests
         [Fact]
         public void SCTCConvertTurnsSimplifiedIntoTraditional()
         {
-            Assert.Equal("簡體中文，漢字", new EncodeAltalix().SCTCConvert(ConvertType.GB2312, ConvertType.BigEBCDIC, "简体中文，汉字"));
+            Assert.Equal("簡體中文，漢字", new EncodeAltalix().SCTCConvert(ConvertType.GB2312, ConvertType.Big5, "简体中文，汉字"));
         }
     }
 }

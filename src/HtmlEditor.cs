@@ -926,7 +926,7 @@ namespace HtmlEditor
         /// <summary>
         ///  text-url encode, translte text, url decode, text decode
         /// </summary>
-        public void getParameter(string fontStyle)
+        public void getParameter(string language)
         {
             // Forces the toolbar visible so that changePage below always takes its hiding branch
             // before the result is written.
@@ -936,11 +936,11 @@ namespace HtmlEditor
             // Kept so that changePage can put the original HTML back when the toolbar is shown
             // again.
             editText = keyword;//reserved for display
-            // Used only by the two branches below. Any fontStyle other than "zh-CN" or "zh-TW"
+            // Used only by the two branches below. Any language other than "zh-CN" or "zh-TW"
             // leaves the body untouched.
             string keyword1 = changeEncoding(keyword);
 
-            if (fontStyle == "zh-CN")
+            if (language == "zh-CN")
             {
                 string postData;
                 string postData1;
@@ -969,7 +969,7 @@ namespace HtmlEditor
                 webBrowserBody.Document.Body.InnerText = obtianResult1; //显示翻译结果
             }
 
-            if (fontStyle == "zh-TW")
+            if (language == "zh-TW")
             {
                 string postData;
                 string postData1;

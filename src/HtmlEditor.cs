@@ -949,24 +949,24 @@ namespace HtmlEditor
                 // changeEncoding.
                 postData = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword1 + "&file=&sl=zh-CN&tl=en";
                 string results = postGoogleRequest(postData);
-                string obtianResult = getTransResults(results);
+                string obtainedResult = getTransResults(results);
 
                 // The English result is entity-unescaped here and then URL-encoded into the form
                 // data.
-                string keyword_encodeurl = changeEncoding(escape(obtianResult));
+                string keyword_encodeurl = changeEncoding(escape(obtainedResult));
                 // The second leg reverses the direction, from en back to zh-CN.
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
                 string results1 = postGoogleRequest(postData1);
-                string obtianResult1 = getTransResults(results1);
+                string obtainedResult1 = getTransResults(results1);
                 // Each non-breaking space entity becomes two ordinary spaces, and the rest are
                 // decoded.
-                obtianResult1 = WebUtility.HtmlDecode(obtianResult1.Replace("&#160;", "\u0020\u0020"));
+                obtainedResult1 = WebUtility.HtmlDecode(obtainedResult1.Replace("&#160;", "\u0020\u0020"));
 
                 // Hides the toolbar and writes showText. The next line then overwrites the body
                 // with the translation, so this call must come first.
                 changePage();
-                webBrowserBody.Document.Body.InnerText = obtianResult1; //显示翻译结果
+                webBrowserBody.Document.Body.InnerText = obtainedResult1; //显示翻译结果
             }
 
             if (language == "zh-TW")
@@ -976,19 +976,19 @@ namespace HtmlEditor
 
                 postData = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword1 + "&file=&sl=zh-CN&tl=en";
                 string results = postGoogleRequest(postData);
-                string obtianResult = getTransResults(results);
+                string obtainedResult = getTransResults(results);
 
-                string keyword_encodeurl = changeEncoding(escape(obtianResult));
+                string keyword_encodeurl = changeEncoding(escape(obtainedResult));
                 postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
 
                 string results1 = postGoogleRequest(postData1);
-                string obtianResult1 = getTransResults(results1);
-                obtianResult1 = WebUtility.HtmlDecode(obtianResult1.Replace("&#160;", "\u0020\u0020"));
+                string obtainedResult1 = getTransResults(results1);
+                obtainedResult1 = WebUtility.HtmlDecode(obtainedResult1.Replace("&#160;", "\u0020\u0020"));
 
-                EncodeAltalix rb = new EncodeAltalix();
+                EncodeAltalix converter = new EncodeAltalix();
                 // Only the zh-TW path passes the round-trip text through SCTCConvert before
                 // display.
-                string newcode = rb.SCTCConvert(ConvertType.GB2312, ConvertType.Big5, obtianResult1);
+                string newcode = converter.SCTCConvert(ConvertType.GB2312, ConvertType.Big5, obtainedResult1);
                 changePage();
                 webBrowserBody.Document.Body.InnerText = newcode; //显示翻译结果
             }
@@ -1030,16 +1030,16 @@ namespace HtmlEditor
            string keyword = webBrowserBody.Document.Body.InnerText;
             postData = keyword;
             string results = PostWebRequest(postData);
-            string obtianResult = filterYoudaoResults(results);
+            string obtainedResult = filterYoudaoResults(results);
 
-           postData1 = obtianResult;
+           postData1 = obtainedResult;
             string results1 = PostWebRequest(postData1);
-            string obtianResult1 = filterYoudaoResults(results1);
+            string obtainedResult1 = filterYoudaoResults(results1);
             #endregion
             // The toolbar was just made visible, so this hides it and writes showText. The
             // translation then replaces it.
             changePage();
-            webBrowserBody.Document.Body.InnerText = obtianResult1;//显示翻译结果
+            webBrowserBody.Document.Body.InnerText = obtainedResult1;//显示翻译结果
             if (webBrowserBody.Document.Body.InnerText == "" || webBrowserBody.Document.Body.InnerText == null)
             {
                 webBrowserBody.Document.Body.InnerHtml = "<font color=\"red\">结果为空</font>";
@@ -1093,11 +1093,11 @@ namespace HtmlEditor
             // If "</textarea></p>" is absent, this length is negative and Substring throws. The
             // catch then returns "". The single space returned by PostWebRequest on failure ends
             // up here too.
-            int lenght = results.IndexOf("</textarea></p>") - nBegin;
+            int length = results.IndexOf("</textarea></p>") - nBegin;
             // "name=\"o\">" is 9 characters long, so +9 starts just past it and -9 stops right
             // before "</textarea></p>". With the marker at 50 and the end tag at 80, this is
             // Substring(59, 21). Both the body and the caller get the HTML-decoded text.
-            string finalResult=WebUtility.HtmlDecode(results.Substring(nBegin+9, lenght-9));
+            string finalResult=WebUtility.HtmlDecode(results.Substring(nBegin+9, length-9));
             webBrowserBody.Document.Body.InnerText = finalResult;
             return finalResult;
         }
@@ -1195,13 +1195,13 @@ namespace HtmlEditor
         try
         {
             int nBegin = html.IndexOf("name=gtrans");
-            int lenght = html.IndexOf("<div id=sug_exp>") - nBegin;
+            int length = html.IndexOf("<div id=sug_exp>") - nBegin;
             // Skips 19 characters from the start of "name=gtrans" and trims 21 from the span, so
             // the slice ends 2 characters before "<div id=sug_exp>". For example, with the first
             // marker at 100 and the second at 160, this takes Substring(119, 39), which covers
-            // characters 119 to 157. If the end marker is missing, lenght goes negative, Substring
+            // characters 119 to 157. If the end marker is missing, length goes negative, Substring
             // throws, and the result is "".
-            string finalResult = html.Substring(nBegin+19, lenght-21);
+            string finalResult = html.Substring(nBegin+19, length-21);
             // Only the lowercase escaped "&lt;br&gt;" is turned into a line break here.
             string str = System.Text.RegularExpressions.Regex.Replace(finalResult, "&lt;br&gt;", "\r\n ");
             return str; //响应翻译结果

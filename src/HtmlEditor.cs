@@ -955,7 +955,7 @@ namespace HtmlEditor
                 // data.
                 string keyword_encodeurl = changeEncoding(escape(obtainedResult));
                 // The second leg reverses the direction, from en back to zh-CN.
-                postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
+                postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN";
 
                 string results1 = postGoogleRequest(postData1);
                 string obtainedResult1 = getTransResults(results1);
@@ -979,7 +979,7 @@ namespace HtmlEditor
                 string obtainedResult = getTransResults(results);
 
                 string keyword_encodeurl = changeEncoding(escape(obtainedResult));
-                postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN"; ;
+                postData1 = "js=y&prev=_t&hl=zh-CN&ie=UTF-8&layout=1&eotf=1&text=" + keyword_encodeurl + "&file=&sl=en&tl=zh-CN";
 
                 string results1 = postGoogleRequest(postData1);
                 string obtainedResult1 = getTransResults(results1);
@@ -1073,8 +1073,7 @@ namespace HtmlEditor
             string html = sr.ReadToEnd();
             res.Close();
             // Turns newline character references into CRLF before the result is sliced out.
-            string str = System.Text.RegularExpressions.Regex.Replace(html, "&#10;", "\r\n");
-            return str;
+            return Regex.Replace(html, "&#10;", "\r\n");
         }
         catch
         {
@@ -1112,8 +1111,7 @@ namespace HtmlEditor
         string s1 = Regex.Replace(result, "\r\n", "\r\n ");
         // The pattern is one space followed by another, so each pair of spaces becomes "%20".
         // Together with the line above, "a\r\n b" becomes "a\r\n  b" and then "a\r\n%20b".
-        string s2 = Regex.Replace(s1, "[ ] ", "%20");
-        return s2;
+        return Regex.Replace(s1, "[ ] ", "%20");
     }
 
     public void clearBrowser()
@@ -1203,8 +1201,7 @@ namespace HtmlEditor
             // throws, and the result is "".
             string finalResult = html.Substring(nBegin+19, length-21);
             // Only the lowercase escaped "&lt;br&gt;" is turned into a line break here.
-            string str = System.Text.RegularExpressions.Regex.Replace(finalResult, "&lt;br&gt;", "\r\n ");
-            return str; //响应翻译结果
+            return Regex.Replace(finalResult, "&lt;br&gt;", "\r\n "); //响应翻译结果
         }
         catch
         {
